@@ -1,0 +1,4 @@
+namespace JaldaRel.Windows
+{
+    public delegate void OnCopyDataEventHandler(object sender, CopyDataEventArgs ea);
+}
