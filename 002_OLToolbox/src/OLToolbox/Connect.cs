@@ -57,6 +57,51 @@ namespace OLToolbox
 		JaldaRel.Windows.Forms.FormCopyData m_frmCopyData = null;
 		bool m_firstExplorer = true;
 
+		public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref System.Array custom)
+		{
+			Globals.InitOutlook(application as Outlook.Application);
+			Globals.Log.Info3(MODULENAME + ".OnConnection", connectMode.ToString());
+		}
+
+		private void OnConnection(bool bStartup)
+		{
+			if (m_eConnectStatus != EConnectStatus.None)
+				return;
+
+			Globals.Log.Info3(MODULENAME + ".OnConnection", "{ //" + bStartup.ToString());
+
+			try
+			{
+				m_eConnectStatus = EConnectStatus.Connecting;
+
+				if (!Globals.Init(IntPtr.Zero))
+					throw new Exception("Globals.Init failed");
+
+				m_mutex = new System.Threading.Mutex(false, Globals.ADDIN_MUTEX);
+
+				m_ctlSTA_Create();
+
+				m_frmCopyData = new JaldaRel.Windows.Forms.FormCopyData(Globals.ADDIN_WINDOW_NAME);
+				m_frmCopyData.OnCopyData += OnCopyData;
+
+				m_delegateOnOutlookQuit = new Outlook.ApplicationEvents_10_QuitEventHandler(OnOutlookQuit);
+				Globals.OutlookApp.Quit += m_delegateOnOutlookQuit;
+
+				m_explorers = Globals.OutlookApp.Explorers;
+				m_delegateNewExplorer = new Outlook.ExplorersEvents_NewExplorerEventHandler(OnNewExplorer);
+				m_explorers.NewExplorer += m_delegateNewExplorer;
+
+				m_eConnectStatus = EConnectStatus.Connected;
+			}
+			catch (Exception e)
+			{
+				m_eConnectStatus = EConnectStatus.Error;
+				Globals.Log.Error(MODULENAME + ".OnConnection", e);
+			}
+
+			Globals.Log.Info3(MODULENAME + ".OnConnection", "} //" + m_eConnectStatus.ToString());
+		}
+
 		public void OnAddInsUpdate(ref System.Array custom)
 		{
 		}
@@ -760,7 +805,7 @@ namespace OLToolbox
 			return sb.ToString();
 		}
 
-		private void OnCopyData(object sender, JaldaRel.Windows.Forms.CopyDataEventArgs ea)
+		private void OnCopyData(object sender, JaldaRel.Windows.CopyDataEventArgs ea)
 		{
 			try
 			{
@@ -769,6 +814,10 @@ namespace OLToolbox
 				if (string.Compare(ea.Cmd, "GetAddinSessionName", true) == 0)
 				{
 					m_frmCopyData.SendCopyData(ea.hwndFrom, "GetAddinSessionName.Reply", Globals.OutlookProfileName);
+				}
+				else if (string.Compare(ea.Cmd, "UnifiedInbox.Exec", true) == 0)
+				{
+					InstantSearch(Globals.Options.UnifiedInbox(Globals.OutlookProfileName).BuildQuery(), OlSearchScope.olSearchScopeAllFolders);
 				}
 			}
 			catch (Exception e)

@@ -371,8 +371,8 @@ namespace JaldaRel.IO
             return true;
         }
 
-        protected string ReadStringOptionCU(string sName, string sDefault, string regPath = null) { return this.ReadStringOption_(Registry.CurrentUser, sName, sDefault, regPath); }
-        protected string ReadStringOptionLM(string sName, string sDefault, string regPath = null) { return this.ReadStringOption_(Registry.LocalMachine, sName, sDefault, regPath); }
+        protected string ReadStringOptionCU(string sName, string sDefault = null, string regPath = null) { return this.ReadStringOption_(Registry.CurrentUser, sName, sDefault, regPath); }
+        protected string ReadStringOptionLM(string sName, string sDefault = null, string regPath = null) { return this.ReadStringOption_(Registry.LocalMachine, sName, sDefault, regPath); }
         protected string ReadStringOptionCULM(string sName, string sDefault, string regPath = null)
         {
             // сначала проверим в HKCU
