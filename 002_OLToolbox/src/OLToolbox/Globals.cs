@@ -68,7 +68,7 @@ namespace OLToolbox {
             try {
                 JaldaRel.PrimaryDPI.ReInit();
                 EnsureLog();
-                Lang = new Lang(Log);                
+                Lang = new LangEx.LangTexts(Log);
                 Lang.InitEx( AppPath, LANG_MAIN_SECTION, Options);
             } catch( Exception ex) {
                 Log.Error( "Globals.Init", ex);
@@ -271,7 +271,7 @@ namespace OLToolbox {
         }
         #endregion
 
-        public static JaldaRel.IO.Lang Lang;
+        public static LangEx.LangTexts Lang;
 
         public Globals() { }
 
