@@ -96,6 +96,8 @@ namespace OutlookStandIn
         public Explorer(Outlook.MAPIFolder folder) { CurrentFolder = folder; }
 
         public Outlook.MAPIFolder CurrentFolder { get; set; }
+        /// <summary>The stand-in explorer has no ribbon commands of Outlook's own.</summary>
+        public CommandBars CommandBars { get { return null; } }
         public string LastSearchQuery { get; private set; }
         public Outlook.OlSearchScope LastSearchScope { get; private set; }
 

@@ -273,6 +273,110 @@ namespace OLToolbox {
 
         public static LangEx.LangTexts Lang;
 
+        #region The app's globals
+        public const string ADDIN_PROGID = "OLToolBoxAddin.Connect";
+        private const string ADDIN_REG_KEY = @"Software\Microsoft\Office\Outlook\Addins\" + ADDIN_PROGID;
+        private const int ADDIN_LOAD_BEHAVIOR_LOAD_AT_STARTUP = 3;
+
+#if DEMO_BUILD
+        public static readonly bool IsDemoBuild = true;
+#else
+        public static readonly bool IsDemoBuild = false;
+#endif
+
+        /// <summary>
+        /// A copy that runs without being installed: the installer registers the add-in, a portable copy does not.
+        /// </summary>
+        public static bool IsPortable {
+            get {
+                using (RegistryKey rk = Registry.ClassesRoot.OpenSubKey(ADDIN_PROGID))
+                    return rk == null;
+            }
+        }
+
+        static JaldaRel.Licensing.Wrapper.CLib4Team m_lib4Team = null;
+        internal static JaldaRel.Licensing.Wrapper.CLib4Team Lib4Team {
+            get { return m_lib4Team == null ? m_lib4Team = new JaldaRel.Licensing.Wrapper.CLib4Team() : m_lib4Team; }
+        }
+
+        static GoogleAnalyticsEx m_googleAnalytics = null;
+        internal static GoogleAnalyticsEx GoogleAnalytics {
+            get { return m_googleAnalytics == null ? m_googleAnalytics = new GoogleAnalyticsEx(System.Reflection.Assembly.GetExecutingAssembly().Location) : m_googleAnalytics; }
+        }
+
+        /// <summary>No field of a WPF type here: the add-in uses Globals where WPF may not load.</summary>
+        public static System.Windows.Media.Brush ThemeColorBrush {
+            get { return new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(0x00, 0x72, 0xC6)); }
+        }
+
+        /// <summary>The add-in's Explorer ribbon, and so the Unified Inbox, needs Outlook 2010 or later.</summary>
+        public static bool UnifiedInbox_IsAvailable {
+            get { return JaldaRel.OutlookInfo.IsInstalled && JaldaRel.OutlookInfo.Version >= 14; }
+        }
+
+        /// <summary>Outlook's default folder of the user's .pst files, null where there is none.</summary>
+        public static string GetDefaultPstPath() {
+            return ExistingFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Outlook Files"));
+        }
+
+        /// <summary>Outlook's default folder of the user's .ost files (and of .pst files before Outlook 2010), null where there is none.</summary>
+        public static string GetDefaultPstPath2() {
+            return ExistingFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Microsoft\Outlook"));
+        }
+
+        private static string ExistingFolder(string sPath) {
+            return System.IO.Directory.Exists(sPath) ? sPath : null;
+        }
+
+        /// <summary>
+        /// The licence check of the app's tools: TRUE only while the product is activated. Tells the user otherwise, unless silent.
+        /// </summary>
+        public static bool IsActivatedOrTrial(bool bSilent, System.Windows.Window owner) {
+            if (Lib4Team.GetRest() == 0)
+                return true;
+            if (!bSilent)
+                System.Windows.MessageBox.Show(owner, Lang["MSG_NOT_ACTIVATED"], Lang.Globals.APP_TITLE, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+            return false;
+        }
+
+        /// <summary>
+        /// Sets the add-in's LoadBehavior back to "load at startup" where it is registered (HKCU, HKLM), or for this user.
+        /// </summary>
+        public static bool RepairAddinLoadBehavior(System.Windows.Window owner, bool bSilent) {
+            bool bRepaired = RepairAddinLoadBehavior();
+            if (!bSilent)
+                System.Windows.MessageBox.Show(owner, Lang[bRepaired ? "MSG_ADDIN_LOAD_BEHAVIOR_REPAIRED" : "MSG_ADDIN_LOAD_BEHAVIOR_FAILED"], Lang.Globals.APP_TITLE,
+                    System.Windows.MessageBoxButton.OK, bRepaired ? System.Windows.MessageBoxImage.Information : System.Windows.MessageBoxImage.Error);
+            return bRepaired;
+        }
+
+        internal static bool RepairAddinLoadBehavior() {
+            bool bRepaired = false;
+            try {
+                foreach (RegistryKey rkRoot in new[] { Registry.CurrentUser, Registry.LocalMachine }) {
+                    using (RegistryKey rk = rkRoot.OpenSubKey(ADDIN_REG_KEY, true)) {
+                        if (rk != null) {
+                            rk.SetValue("LoadBehavior", ADDIN_LOAD_BEHAVIOR_LOAD_AT_STARTUP, RegistryValueKind.DWord);
+                            bRepaired = true;
+                        }
+                    }
+                }
+            } catch (Exception ex) {
+                Log.Error(MODULENAME + ".RepairAddinLoadBehavior", ex);
+            }
+            if (!bRepaired) {
+                try {
+                    using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(ADDIN_REG_KEY))
+                        rk.SetValue("LoadBehavior", ADDIN_LOAD_BEHAVIOR_LOAD_AT_STARTUP, RegistryValueKind.DWord);
+                    bRepaired = true;
+                } catch (Exception ex) {
+                    Log.Error(MODULENAME + ".RepairAddinLoadBehavior", ex);
+                }
+            }
+            return bRepaired;
+        }
+        #endregion
+
         public Globals() { }
 
         class AxHost2 : AxHost

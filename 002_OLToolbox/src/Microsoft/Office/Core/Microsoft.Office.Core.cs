@@ -41,4 +41,17 @@ namespace Microsoft.Office.Core
         [DispId(1)]
         void Invalidate();
     }
+
+    [TypeLibType(TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
+    [ComVisible(false)]
+    [CompilerGenerated]
+    [ComImport]
+    [TypeIdentifier]
+    [Guid("000C0302-0000-0000-C000-000000000046")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface CommandBars
+    {
+        [DispId(1610809373)]
+        void ExecuteMso([In] [MarshalAs(UnmanagedType.BStr)] string idMso);
+    }
 }

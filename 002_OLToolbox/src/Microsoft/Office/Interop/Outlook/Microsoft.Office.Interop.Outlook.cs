@@ -149,6 +149,9 @@ namespace Microsoft.Office.Interop.Outlook
 		[DispId(8449)]
 		MAPIFolder CurrentFolder { [return: MarshalAs(UnmanagedType.Interface)] get; [param: In, MarshalAs(UnmanagedType.Interface)] set; }
 
+		[DispId(8448)]
+		Microsoft.Office.Core.CommandBars CommandBars { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
 		[DispId(64101)]
 		void Search([In] [MarshalAs(UnmanagedType.BStr)] string Query, [In] OlSearchScope SearchScope);
 	}
