@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using JaldaRel;
 using LangEx;
-using JaldaRel.Text;
 using System.Collections.ObjectModel;
 using OLToolbox.Layers.OutlookCommandsVMItems;
 
@@ -300,7 +299,7 @@ namespace OLToolbox.Layers
         if (item.IsSupported && item.IsChecked)
         {
           eStatus = item.ValidStatus;
-          if (eStatus != EItemValidStatus.Ok)
+          if (eStatus != EItemValidStatus.Valid)
           {
             if (bSilent == false)
             {

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 
-using Log = Globals.Log;
 
 namespace OLToolbox.Layers
 {
     public class SearchAliases<T>
     {
         const string MODULENAME = "SearchAliases";
+        private static JaldaRel.IO.Log Log { get { return Globals.Log; } }
 
         private class CPair
         {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Log = Globals.Log;
-using CFG = Globals.CConfig;
 
 namespace OLToolbox.Layers
 {

@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace OLToolbox
+{
+    // SKELETON: to be completed
+    public partial class App : Application
+    {
+    }
+}

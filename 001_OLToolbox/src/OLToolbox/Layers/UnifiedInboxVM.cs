@@ -1,0 +1,10 @@
+namespace OLToolbox.Layers
+{
+    // SKELETON: to be completed
+    internal class UnifiedInboxVM : ViewModel
+    {
+        public UnifiedInboxVM()
+        {
+        }
+    }
+}
