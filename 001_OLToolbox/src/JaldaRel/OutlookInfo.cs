@@ -298,7 +298,7 @@ namespace JaldaRel
         /// <summary>
         /// Full path of OUTLOOK.EXE as registered (App Paths, or else InstallRoot of the registered version), or null; the file may not exist
         /// </summary>
-        private static string OutlookPath
+        internal static string OutlookPath
         {
             get
             {

@@ -13,6 +13,7 @@ namespace LangEx
         {
             Globals = new GlobalsSection(this);
             Layer1 = new Layer1Section(this);
+            Layer2 = new Layer2Section(this);
             MainWnd = new MainWndSection(this);
             OutlookCommandsCtl = new OutlookCommandsCtlSection(this);
             RebuildIndexHelp = new RebuildIndexHelpSection(this);
@@ -20,6 +21,7 @@ namespace LangEx
 
         public GlobalsSection Globals { get; private set; }
         public Layer1Section Layer1 { get; private set; }
+        public Layer2Section Layer2 { get; private set; }
         public MainWndSection MainWnd { get; private set; }
         public OutlookCommandsCtlSection OutlookCommandsCtl { get; private set; }
         public RebuildIndexHelpSection RebuildIndexHelp { get; private set; }
@@ -260,6 +262,42 @@ namespace LangEx
         public string WINDOWS_VERSION { get { return Text("WINDOWS_VERSION"); } }
     }
 
+    internal class Layer2Section : LangSection
+    {
+        public Layer2Section(Lang lang) : base(lang, "Layer2") { }
+
+        public string ADDIN_LOAD_BEHAVIOR_DESC { get { return Text("ADDIN_LOAD_BEHAVIOR_DESC"); } }
+        public string ADDIN_LOAD_BEHAVIOR_HEADER { get { return Text("ADDIN_LOAD_BEHAVIOR_HEADER"); } }
+        public string BACK { get { return Text("BACK"); } }
+        public string COM_ADDINS_DESC { get { return Text("COM_ADDINS_DESC"); } }
+        public string COM_ADDINS_HEADER { get { return Text("COM_ADDINS_HEADER"); } }
+        public string DATA_FILE_MANAGER_DESC { get { return Text("DATA_FILE_MANAGER_DESC"); } }
+        public string DATA_FILE_MANAGER_HEADER { get { return Text("DATA_FILE_MANAGER_HEADER"); } }
+        public string OUTLOOK_FILE_LOCATION_DESC { get { return Text("OUTLOOK_FILE_LOCATION_DESC"); } }
+        public string OUTLOOK_FILE_LOCATION_HEADER { get { return Text("OUTLOOK_FILE_LOCATION_HEADER"); } }
+        public string OUTLOOK_FILE_LOCATION_OST_DESC { get { return Text("OUTLOOK_FILE_LOCATION_OST_DESC"); } }
+        public string OUTLOOK_FILE_LOCATION_OST_HEADER { get { return Text("OUTLOOK_FILE_LOCATION_OST_HEADER"); } }
+        public string OUTLOOK_FILE_LOCATION_PST_DESC { get { return Text("OUTLOOK_FILE_LOCATION_PST_DESC"); } }
+        public string OUTLOOK_FILE_LOCATION_PST_HEADER { get { return Text("OUTLOOK_FILE_LOCATION_PST_HEADER"); } }
+        public string OUTLOOK_MAIL_CPL_DESC { get { return Text("OUTLOOK_MAIL_CPL_DESC"); } }
+        public string OUTLOOK_MAIL_CPL_HEADER { get { return Text("OUTLOOK_MAIL_CPL_HEADER"); } }
+        public string OUTLOOK_VISUAL_STYLE_DESC { get { return Text("OUTLOOK_VISUAL_STYLE_DESC"); } }
+        public string OUTLOOK_VISUAL_STYLE_DESC_OFF { get { return Text("OUTLOOK_VISUAL_STYLE_DESC_OFF"); } }
+        public string OUTLOOK_VISUAL_STYLE_HEADER { get { return Text("OUTLOOK_VISUAL_STYLE_HEADER"); } }
+        public string REBUILD_INDEX_DESC { get { return Text("REBUILD_INDEX_DESC"); } }
+        public string REBUILD_INDEX_HEADER { get { return Text("REBUILD_INDEX_HEADER"); } }
+        public string REPAIR_OFFICE_DESC { get { return Text("REPAIR_OFFICE_DESC"); } }
+        public string REPAIR_OFFICE_HEADER { get { return Text("REPAIR_OFFICE_HEADER"); } }
+        public string REPAIR_PST_DESC { get { return Text("REPAIR_PST_DESC"); } }
+        public string REPAIR_PST_HEADER { get { return Text("REPAIR_PST_HEADER"); } }
+        public string RUN_OUTLOOK_DESC { get { return Text("RUN_OUTLOOK_DESC"); } }
+        public string RUN_OUTLOOK_HEADER { get { return Text("RUN_OUTLOOK_HEADER"); } }
+        public string UNIFIED_INBOX_DESC { get { return Text("UNIFIED_INBOX_DESC"); } }
+        public string UNIFIED_INBOX_HEADER { get { return Text("UNIFIED_INBOX_HEADER"); } }
+        public string UPDATE_OFFICE_DESC { get { return Text("UPDATE_OFFICE_DESC"); } }
+        public string UPDATE_OFFICE_HEADER { get { return Text("UPDATE_OFFICE_HEADER"); } }
+    }
+
     internal class MainWndSection : LangSection
     {
         public MainWndSection(Lang lang) : base(lang, "MainWnd") { }
@@ -292,5 +330,13 @@ namespace LangEx
 
         public string FINISH { get { return Text("FINISH"); } }
         public string NEXT { get { return Text("NEXT"); } }
+        public string TITLE { get { return Text("TITLE"); } }
+        public string BACK { get { return Text("BACK"); } }
+        public string SKIP { get { return Text("SKIP"); } }
+        public string INDEXING_OPTIONS { get { return Text("INDEXING_OPTIONS"); } }
+        public string STEP1 { get { return Text("STEP1"); } }
+        public string STEP2 { get { return Text("STEP2"); } }
+        public string STEP3 { get { return Text("STEP3"); } }
+        public string STEP4 { get { return Text("STEP4"); } }
     }
 }

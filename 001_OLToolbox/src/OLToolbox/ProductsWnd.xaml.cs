@@ -21,5 +21,7 @@ namespace OLToolbox
 
             Instance = this;
         }
+
+        private void OnClosing(object sender, System.ComponentModel.CancelEventArgs e) { bool bCancel = e.Cancel; VM.OnClosing(ref bCancel); e.Cancel = bCancel; }
     }
 }

@@ -344,7 +344,7 @@ namespace OLToolbox.Layers
 
             Globals.GoogleAnalytics.PostProductEvent(ID, GoogleAnalyticsEx.EProductAction.Login, "braveBex Product", true);
         }
-        private int GetDefaultBitness()
+        internal int GetDefaultBitness()
         {
             if (IsWebService)
                 return 0;
