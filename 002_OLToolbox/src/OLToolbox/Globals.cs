@@ -217,6 +217,28 @@ namespace OLToolbox {
             }
         }
 
+        /// <summary>
+        /// Splits a command line, e.g. an uninstall or repair string, into the program (quoted, or up to ".exe" or the first space) and its arguments.
+        /// </summary>
+        internal static void SplitCommandLine(string sCmdLine, out string sFilename, out string sArguments) {
+            sCmdLine = sCmdLine.Trim();
+            int iEnd;
+            if (sCmdLine.StartsWith("\"")) {
+                iEnd = sCmdLine.IndexOf('"', 1);
+                if (iEnd < 0)
+                    iEnd = sCmdLine.Length;
+                sFilename = sCmdLine.Substring(1, iEnd - 1);
+                iEnd = Math.Min(iEnd + 1, sCmdLine.Length);
+            } else {
+                iEnd = sCmdLine.IndexOf(".exe", StringComparison.OrdinalIgnoreCase);
+                iEnd = iEnd >= 0 ? iEnd + 4 : sCmdLine.IndexOf(' ');
+                if (iEnd < 0)
+                    iEnd = sCmdLine.Length;
+                sFilename = sCmdLine.Substring(0, iEnd);
+            }
+            sArguments = sCmdLine.Substring(iEnd).Trim();
+        }
+
         public static IntPtr FindAppWnd() {
             return FormCopyData.FindWindow( null, APP_WINDOW_NAME);
         }

@@ -40,7 +40,7 @@ namespace OLToolbox.Layers
                 return null;
 
             string sFile, sArguments;
-            SplitCommandLine(entry.RepairOfficePath, out sFile, out sArguments);
+            Globals.SplitCommandLine(entry.RepairOfficePath, out sFile, out sArguments);
             Process process = Globals.ExecEx(sFile, sArguments, EExecFlags.RunAsAdmin);
             if (process != null)
                 Globals.GoogleAnalytics.PostOfficeSetupEvent(entry.IsC2ROffice == true ? GoogleAnalyticsEx.EOfficeSetupAction.QuickRepair : GoogleAnalyticsEx.EOfficeSetupAction.Repair, entry.DisplayName);
@@ -165,16 +165,5 @@ namespace OLToolbox.Layers
             return (sValue ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(s => s != "~").ToArray();
         }
         #endregion
-
-        /// <summary>Splits a command line into the program (quoted or up to the first space) and its arguments.</summary>
-        private static void SplitCommandLine(string sCmdLine, out string sFile, out string sArguments)
-        {
-            sCmdLine = (sCmdLine ?? "").Trim();
-            int nEnd = sCmdLine.StartsWith("\"") ? sCmdLine.IndexOf('"', 1) : sCmdLine.IndexOf(' ');
-            if (nEnd < 0)
-                nEnd = sCmdLine.Length;
-            sFile = sCmdLine.Substring(0, nEnd).Trim('"');
-            sArguments = nEnd < sCmdLine.Length ? sCmdLine.Substring(nEnd + 1).Trim() : null;
-        }
     }
 }

@@ -98,7 +98,7 @@ namespace OLToolbox.Layers
                 }
 
                 string sFilename, sArguments;
-                SplitCmdLine(info.UninstallString, out sFilename, out sArguments);
+                Globals.SplitCommandLine(info.UninstallString, out sFilename, out sArguments);
                 Process process = Globals.ExecEx(sFilename, sArguments, EExecFlags.UseShellExec);
                 Globals.GoogleAnalytics.PostProductEvent(m_product.ID, GoogleAnalyticsEx.EProductAction.Uninstall);
 
@@ -141,32 +141,6 @@ namespace OLToolbox.Layers
 
         public void OnWindowClosed()
         {
-        }
-
-        /// <summary>
-        /// "file" args, file.exe args, or MsiExec.exe /X{GUID}: the file and the rest.
-        /// </summary>
-        private static void SplitCmdLine(string sCmdLine, out string sFilename, out string sArguments)
-        {
-            sCmdLine = sCmdLine.Trim();
-            int iEnd;
-            if (sCmdLine.StartsWith("\""))
-            {
-                iEnd = sCmdLine.IndexOf('"', 1);
-                if (iEnd < 0)
-                    iEnd = sCmdLine.Length;
-                sFilename = sCmdLine.Substring(1, iEnd - 1);
-                iEnd = Math.Min(iEnd + 1, sCmdLine.Length);
-            }
-            else
-            {
-                iEnd = sCmdLine.IndexOf(".exe", StringComparison.OrdinalIgnoreCase);
-                iEnd = iEnd >= 0 ? iEnd + 4 : sCmdLine.IndexOf(' ');
-                if (iEnd < 0)
-                    iEnd = sCmdLine.Length;
-                sFilename = sCmdLine.Substring(0, iEnd);
-            }
-            sArguments = sCmdLine.Substring(iEnd).Trim();
         }
     }
 }
