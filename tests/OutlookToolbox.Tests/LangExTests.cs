@@ -64,7 +64,12 @@ namespace OutlookToolbox.Tests
                 foreach (var key in section.PropertyType.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.PropertyType == typeof(string)))
                     Assert.True(found((string)key.GetValue(section.GetValue(lang))), section.Name + "." + key.Name);
             foreach (EOutlookCmd eCmd in Enum.GetValues(typeof(EOutlookCmd)).Cast<EOutlookCmd>().Where(e => e != EOutlookCmd._null_))
+            {
                 Assert.True(found(lang.OutlookCommandsCtl.GetCmdAliases(eCmd)), "CMD_ALIASES_" + eCmd);
+                Assert.True(found(lang.OutlookCommandsCtl.GetCmdTitle(eCmd)), "CMD_TITLE_" + eCmd);
+            }
+            foreach (EMessageClass eClass in Enum.GetValues(typeof(EMessageClass)))
+                Assert.True(found(lang.OutlookCommandsCtl.GetMessageClassTitle(eClass)), "MESSAGE_CLASS_" + eClass);
             foreach (EProduct eProduct in Enum.GetValues(typeof(EProduct)).Cast<EProduct>().Where(e => e != EProduct.PremiumSupport))
             {
                 var product = CProduct.CreateProduct(eProduct, eProduct.ToString(), null, null, null, null, null, null);

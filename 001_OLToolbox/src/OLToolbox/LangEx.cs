@@ -14,17 +14,21 @@ namespace LangEx
             Globals = new GlobalsSection(this);
             Layer1 = new Layer1Section(this);
             Layer2 = new Layer2Section(this);
+            Layer3 = new Layer3Section(this);
             MainWnd = new MainWndSection(this);
             OutlookCommandsCtl = new OutlookCommandsCtlSection(this);
             RebuildIndexHelp = new RebuildIndexHelpSection(this);
+            UnifiedInboxCtl = new UnifiedInboxCtlSection(this);
         }
 
         public GlobalsSection Globals { get; private set; }
         public Layer1Section Layer1 { get; private set; }
         public Layer2Section Layer2 { get; private set; }
+        public Layer3Section Layer3 { get; private set; }
         public MainWndSection MainWnd { get; private set; }
         public OutlookCommandsCtlSection OutlookCommandsCtl { get; private set; }
         public RebuildIndexHelpSection RebuildIndexHelp { get; private set; }
+        public UnifiedInboxCtlSection UnifiedInboxCtl { get; private set; }
     }
 
     /// <summary>One form section of the language file.</summary>
@@ -298,6 +302,20 @@ namespace LangEx
         public string UPDATE_OFFICE_HEADER { get { return Text("UPDATE_OFFICE_HEADER"); } }
     }
 
+    internal class Layer3Section : LangSection
+    {
+        public Layer3Section(Lang lang) : base(lang, "Layer3") { }
+
+        public string BACK { get { return Text("BACK"); } }
+        public string MSG_CLOSE_OUTLOOK { get { return Text("MSG_CLOSE_OUTLOOK"); } }
+        public string MSG_OUTLOOK_NOT_CLOSED { get { return Text("MSG_OUTLOOK_NOT_CLOSED"); } }
+        public string MSG_OUTLOOK_NOT_FOUND { get { return Text("MSG_OUTLOOK_NOT_FOUND"); } }
+        public string MSG_SAVE_CHANGES { get { return Text("MSG_SAVE_CHANGES"); } }
+        public string RUN { get { return Text("RUN"); } }
+        public string TITLE_OUTLOOK_COMMAND_LINE { get { return Text("TITLE_OUTLOOK_COMMAND_LINE"); } }
+        public string TITLE_UNIFIED_INBOX { get { return Text("TITLE_UNIFIED_INBOX"); } }
+    }
+
     internal class MainWndSection : LangSection
     {
         public MainWndSection(Lang lang) : base(lang, "MainWnd") { }
@@ -312,6 +330,10 @@ namespace LangEx
         public OutlookCommandsCtlSection(Lang lang) : base(lang, "OutlookCommandsCtl") { }
 
         public string GetCmdAliases(EOutlookCmd eCmd) { return Text("CMD_ALIASES_" + eCmd.ToString()); }
+        public string GetCmdTitle(EOutlookCmd eCmd) { return Text("CMD_TITLE_" + eCmd.ToString()); }
+        public string GetMessageClassTitle(EMessageClass eClass) { return Text("MESSAGE_CLASS_" + eClass.ToString()); }
+        public string FILE_FILTER_ALL { get { return Text("FILE_FILTER_ALL"); } }
+        public string FILE_FILTER_OUTLOOK { get { return Text("FILE_FILTER_OUTLOOK"); } }
         public string MSG_CREATE_ITEM__ATTACH2NOTE { get { return Text("MSG_CREATE_ITEM__ATTACH2NOTE"); } }
         public string MSG_CREATE_ITEM__ATTACH_EMPTY { get { return Text("MSG_CREATE_ITEM__ATTACH_EMPTY"); } }
         public string MSG_FILENAME_EMPTY { get { return Text("MSG_FILENAME_EMPTY"); } }
@@ -338,5 +360,30 @@ namespace LangEx
         public string STEP2 { get { return Text("STEP2"); } }
         public string STEP3 { get { return Text("STEP3"); } }
         public string STEP4 { get { return Text("STEP4"); } }
+    }
+
+    internal class UnifiedInboxCtlSection : LangSection
+    {
+        public UnifiedInboxCtlSection(Lang lang) : base(lang, "UnifiedInboxCtl") { }
+
+        public string AUTO_RUN { get { return Text("AUTO_RUN"); } }
+        public string CUSTOM_FOLDERS { get { return Text("CUSTOM_FOLDERS"); } }
+        public string INBOX_FOLDERS { get { return Text("INBOX_FOLDERS"); } }
+        public string IS_READ_ANY { get { return Text("IS_READ_ANY"); } }
+        public string IS_READ_FALSE { get { return Text("IS_READ_FALSE"); } }
+        public string IS_READ_TRUE { get { return Text("IS_READ_TRUE"); } }
+        public string MSG_FOLDERS_EMPTY { get { return Text("MSG_FOLDERS_EMPTY"); } }
+        public string NO_PROFILE { get { return Text("NO_PROFILE"); } }
+        public string PROFILE { get { return Text("PROFILE"); } }
+        public string RECEIVED { get { return Text("RECEIVED"); } }
+        public string RECEIVED_LAST_2_WEEKS { get { return Text("RECEIVED_LAST_2_WEEKS"); } }
+        public string RECEIVED_LAST_3_MONTHS { get { return Text("RECEIVED_LAST_3_MONTHS"); } }
+        public string RECEIVED_LAST_6_MONTHS { get { return Text("RECEIVED_LAST_6_MONTHS"); } }
+        public string RECEIVED_LAST_MONTH { get { return Text("RECEIVED_LAST_MONTH"); } }
+        public string RECEIVED_LAST_WEEK { get { return Text("RECEIVED_LAST_WEEK"); } }
+        public string RECEIVED_LAST_YEAR { get { return Text("RECEIVED_LAST_YEAR"); } }
+        public string SELECTION { get { return Text("SELECTION"); } }
+        public string SELECTION_CUSTOM { get { return Text("SELECTION_CUSTOM"); } }
+        public string SELECTION_INBOXES { get { return Text("SELECTION_INBOXES"); } }
     }
 }
