@@ -333,43 +333,30 @@ namespace OLToolbox.Layers
                             bSwitched = vmMain.SwitchToLayer3(Layer3VM.EType.OutlookCommandLine);
                             break;
 
+                        // Layer 1's links do these, behind the licence check
                         case EItem.OutlookFileLocation:
                         case EItem.OutlookFileLocationPst:
-                            OpenFolder(Globals.GetDefaultPstPath());
+                            Layer1.OutlookFileLocationCommand.Execute(o);
                             break;
 
                         case EItem.OutlookFileLocationOst:
-                            OpenFolder(Globals.GetDefaultPstPath2());
+                            Layer1.OutlookFileLocation2Command.Execute(o);
                             break;
 
                         case EItem.OutlookMailCpl:
-                            String sMailCpl = OutlookInfo.MailCplPath;
-
-                            if (!String.IsNullOrEmpty(sMailCpl) && Globals.IsActivatedOrTrial(false, MainWnd.Instance))
-                            {
-                                Globals.CplExec(sMailCpl);
-                            }
+                            Layer1.OutlookMailCplCommand.Execute(o);
                             break;
 
                         case EItem.AddinLoadBehavior:
-                            if (Globals.IsActivatedOrTrial(false, MainWnd.Instance))
-                            {
-                                Globals.RepairAddinLoadBehavior(MainWnd.Instance, false);
-                            }
+                            Layer1.AddinLoadBehaviorCommand.Execute(o);
                             break;
 
                         case EItem.ComAddins:
-                            if (Globals.IsActivatedOrTrial(false, MainWnd.Instance))
-                            {
-                                OutlookDialog.ExecuteMso(OutlookDialog.ID.ComAddInsDialog);
-                            }
+                            Layer1.ComAddinsCommand.Execute(o);
                             break;
 
                         case EItem.DataFileManager:
-                            if (Globals.IsActivatedOrTrial(false, MainWnd.Instance))
-                            {
-                                OutlookDialog.ExecuteMso(OutlookDialog.ID.DataFileManagement);
-                            }
+                            Layer1.DataFileManagerCommand.Execute(o);
                             break;
 
                         case EItem.RebuildIndex:
@@ -411,16 +398,7 @@ namespace OLToolbox.Layers
                 }
             }
 
-            private static void OpenFolder(String sPath)
-            {
-                if (!String.IsNullOrEmpty(sPath))
-                {
-                    if (Globals.IsActivatedOrTrial(false, MainWnd.Instance))
-                    {
-                        Globals.ShellExec(sPath);
-                    }
-                }
-            }
+            private static Layer1VM Layer1 { get { return MainWnd.Instance.ctlLayer1.DataContext as Layer1VM; } }
         }
     }
 }
