@@ -118,7 +118,11 @@ namespace OLToolbox
             if (string.Compare(sCmd, "UnifiedInbox.Show", true) == 0)
             {
                 MainWindow.Activate();
-                MainWnd.Instance.VM.SwitchToLayer3(Layer3VM.EType.UnifiedInbox);
+                // As Layer 1's own Unified Inbox item: asked for over Layer 1, Back goes to Layer 1, not to the last category
+                MainWndVM vmMain = MainWnd.Instance.VM;
+                bool bFromLayer1 = vmMain.LayerIndex == 1;
+                if (vmMain.SwitchToLayer3(Layer3VM.EType.UnifiedInbox) && bFromLayer1)
+                    vmMain.Layer2Type = Layer2VM.EType.None;
             }
             else if (string.Compare(sCmd, "UnifiedInbox.Exec", true) == 0)
                 UnifiedInboxExec(OutlookProfileName);
@@ -136,7 +140,7 @@ namespace OLToolbox
             return SendToAddin("UnifiedInbox.Exec", sProfileName);
         }
 
-        private static bool SendToAddin(string sCmd, params object[] args)
+        internal static bool SendToAddin(string sCmd, params object[] args)
         {
             IntPtr hwndAddin = JaldaRel.Windows.Forms.FormCopyData.FindWindow(null, Globals.ADDIN_WINDOW_NAME);
             if (hwndAddin == IntPtr.Zero)

@@ -149,7 +149,7 @@ namespace OLToolbox
                         Layer2.Init((Layer2VM.EType)peType);
                     break;
                 case 3:
-                    if (peType != null && (int)Layer3.eType != peType.Value)
+                    if (peType != null && ((int)Layer3.eType != peType.Value || m_iLayer == 3))
                         Layer3.Init((Layer3VM.EType)peType);
                     break;
                 case 4:

@@ -29,8 +29,6 @@ namespace OLToolbox.Layers
         private static LangEx.Layer3Section Lang { get { return Globals.Lang.Layer3; } }
 
         public EType eType { get; private set; }
-        internal OutlookCommandsVM OutlookCommands { get { return m_vmOutlookCommands; } }
-        internal UnifiedInboxVM UnifiedInbox { get { return m_vmUnifiedInbox; } }
 
         public string Title { get { return eType == EType.UnifiedInbox ? Lang.TITLE_UNIFIED_INBOX : Lang.TITLE_OUTLOOK_COMMAND_LINE; } }
         public System.Windows.Media.Brush ThemeColor { get { return Globals.ThemeColorBrush; } }
@@ -58,9 +56,9 @@ namespace OLToolbox.Layers
         public void Init(EType eType)
         {
             this.eType = eType;
-            // Also where Layer3 is already shown (the add-in asks for the Unified Inbox): OnEnter does not come then
-            if (eType == EType.UnifiedInbox)
-                m_vmUnifiedInbox.Init(App.OutlookProfileName);
+            // Where Layer3 is already shown (the add-in asks for the Unified Inbox again): OnEnter does not come then
+            if (eType == EType.UnifiedInbox && MainWnd.Instance.VM.LayerIndex == 3)
+                InitUnifiedInbox();
 
             OnPropertyChanged("eType");
             OnPropertyChanged("Title");
@@ -72,8 +70,16 @@ namespace OLToolbox.Layers
         public void OnEnter()
         {
             if (eType == EType.UnifiedInbox)
-                m_vmUnifiedInbox.Init(App.OutlookProfileName);
+                InitUnifiedInbox();
             RefreshCommands();
+        }
+
+        /// <summary>Loads the settings of the add-in's profile; with none known yet, asks the add-in first (Outlook may have started since).</summary>
+        private void InitUnifiedInbox()
+        {
+            if (string.IsNullOrEmpty(App.OutlookProfileName))
+                App.SendToAddin("GetAddinSessionName");     // the reply comes in while the request is sent
+            m_vmUnifiedInbox.Init(App.OutlookProfileName);
         }
 
         public void OnExit(ref bool bCancel)
@@ -118,7 +124,12 @@ namespace OLToolbox.Layers
         {
             try
             {
-                MainWnd.Instance.VM.SwitchToLayer1();
+                // To the Layer 2 category that opened this panel; Layer2Type is None where Layer 1 opened it
+                MainWndVM vmMain = MainWnd.Instance.VM;
+                if (vmMain.Layer2Type == Layer2VM.EType.None)
+                    vmMain.SwitchToLayer1();
+                else
+                    vmMain.SwitchToLayer2();
             }
             catch (Exception e)
             {

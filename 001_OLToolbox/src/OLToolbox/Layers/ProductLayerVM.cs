@@ -74,10 +74,15 @@ namespace OLToolbox.Layers
             {
                 JaldaRel.ISTools.ProductInfo info = m_product.InstalledInfo;
                 string sFilename = m_product.Item.LaunchFilename;
-                if (info == null || string.IsNullOrEmpty(info.InstallLocation) || string.IsNullOrEmpty(sFilename))
-                    return;     // nothing to start (an add-in runs inside Outlook)
+                if (info == null)
+                    return;
+                // An add-in has no file of its own: it runs inside Outlook, so Launch starts Outlook
+                string sPath = string.IsNullOrEmpty(sFilename) ? JaldaRel.OutlookInfo.OutlookPath
+                    : (string.IsNullOrEmpty(info.InstallLocation) ? null : Path.Combine(info.InstallLocation, sFilename));
+                if (string.IsNullOrEmpty(sPath))
+                    return;
 
-                Globals.ShellExec(Path.Combine(info.InstallLocation, sFilename), null);
+                Globals.ShellExec(sPath, null);
                 Globals.GoogleAnalytics.PostProductEvent(m_product.ID, GoogleAnalyticsEx.EProductAction.Launch);
             }
             catch (Exception e)

@@ -1,4 +1,3 @@
-using System;
 using System.Windows;
 
 namespace OLToolbox.Layers.Explanation
@@ -16,14 +15,7 @@ namespace OLToolbox.Layers.Explanation
 
         private void OnClose(bool bResult)
         {
-            try
-            {
-                DialogResult = bResult;     // shown by ShowDialog(): this closes it
-            }
-            catch (InvalidOperationException)
-            {
-                Close();                    // shown by Show()
-            }
+            DialogResult = bResult;     // shown by ShowDialog(): this closes it
         }
     }
 }
