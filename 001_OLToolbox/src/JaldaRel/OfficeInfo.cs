@@ -498,6 +498,7 @@ namespace JaldaRel
                 if ((peMode != null) && (peMode.Value != eMode)) continue;
                 if ((peBitness != null) && (peBitness.Value != eBitness)) continue;
                 if ((eBitness == EUninstallEntryBitness.x64) && (Environment.Is64BitOperatingSystem == false)) continue;
+                if ((eBitness == EUninstallEntryBitness.x64) && (eMode == EUninstallEntryMode.CurrentUser)) continue;    // HKCU\Software is one for both views: read in the x86 pass
 
                 RegistryKey RK = null, RK2 = null;
 
@@ -1016,6 +1017,10 @@ namespace JaldaRel
                     else if (s.IndexOf("2019", StringComparison.OrdinalIgnoreCase) > 0)
                     {
                         n2019++;
+                    }
+                    else
+                    {
+                        n2016++;
                     }
                 }
 

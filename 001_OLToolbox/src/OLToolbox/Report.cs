@@ -535,6 +535,11 @@ namespace OLToolbox
                 Globals.Log.Error("Report.GetMsinfo32Report", ex);
                 return null;
             }
+            finally
+            {
+                if (prMsi != null)
+                    prMsi.Dispose();
+            }
         }
 
         private static void ZipArchive_AddAppdataFiles(

@@ -123,7 +123,7 @@ namespace OLToolbox {
         private static string GetLogFolder(string sCompanyShortName, string sProductShortName) {
             string sFolder = "";
             try {
-                RegistryKey rk = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Folders");
+                using (RegistryKey rk = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Folders"))
                 if (rk != null) {
                     string sAppDataFolder = (string)rk.GetValue("AppData", "");
                     if (sAppDataFolder != null  &&  sAppDataFolder.Length > 0) {

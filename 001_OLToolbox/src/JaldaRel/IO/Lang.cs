@@ -636,7 +636,7 @@ namespace JaldaRel.IO
 
                 // LangControl - в конец списка
                 if( ctl is LangControl ) {
-                    strKey = "Z";
+                    strKey = "Z" + nCt.ToString().PadLeft(3);
                 }
                 olSorted.Add( strKey, ctl );
 
@@ -1149,7 +1149,7 @@ namespace JaldaRel.IO
 		{
             try {
                 FileInfo file = new FileInfo(sFilename);
-                return file.LastWriteTime;
+                return file.Exists ? file.LastWriteTime : DateTime.MinValue;
             } catch {
                 return DateTime.MinValue;
             }

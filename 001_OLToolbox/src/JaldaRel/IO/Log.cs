@@ -138,7 +138,7 @@ namespace JaldaRel.IO
 		public virtual EMode Mode
 		{
 			get { return m_nMode; }
-			set { if (m_nMode != value)
+			set { lock (m_oLockLog) if (m_nMode != value)
 			{
 				if (	(m_nMode & EMode.FileLog) == EMode.FileLog
 					&&	(value  & EMode.FileLog) == EMode.None
@@ -523,6 +523,7 @@ namespace JaldaRel.IO
 
         public virtual void LogEnd()
 		{
+			lock (m_oLockLog)
 			if (log2Log())
 			{
 				if (m_fLog == null)
@@ -561,7 +562,8 @@ namespace JaldaRel.IO
 
         public void Dispose()
         {
-            CloseFilesTemporary();
+            lock (m_oLockLog)
+                CloseFilesTemporary();
         }
 
         private static string Version2JaldarelVersion(string sVersion)

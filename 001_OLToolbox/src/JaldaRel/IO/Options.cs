@@ -339,6 +339,11 @@ namespace JaldaRel.IO
                 Log.Error("Options._ReadDWORDOption", exc, (regPath ?? "") + @"\" + (regName ?? ""));
                 nValue = null;
             }
+            finally
+            {
+                if (rk != null)
+                    rk.Dispose();
+            }
 
             return nValue;
 

@@ -70,7 +70,7 @@ namespace OLToolbox.Layers
         public String OutlookFileLocation2Link { get { return Globals.Lang.Layer1.OUTLOOK_FILE_LOCATION2_LINK; } }
         public RelayCommand OutlookFileLocation2Command { get; private set; }
 
-        public Visibility OutlookMailCplVisibility { get { return OutlookInfo.IsInstalled && String.IsNullOrEmpty(OutlookInfo.MailCplPath) ? Visibility.Collapsed : Visibility.Visible; } }
+        public Visibility OutlookMailCplVisibility { get { return !OutlookInfo.IsInstalled || String.IsNullOrEmpty(OutlookInfo.MailCplPath) ? Visibility.Collapsed : Visibility.Visible; } }
         public String OutlookMailCplLabel { get { return Globals.Lang.Layer1.OUTLOOK_MAIL_CPL_LABEL; } }
         public String OutlookMailCplLink { get { return Globals.Lang.Layer1.OUTLOOK_MAIL_CPL_LINK; } }
         public RelayCommand OutlookMailCplCommand { get; private set; }
@@ -352,6 +352,19 @@ namespace OLToolbox.Layers
                              SearchBoxItems.Insert(i, new Layer2VM.Item(result.eType, result.Product, false));
 
                             iAdded++;
+
+                            // the same hit shown further down moves up here: drop its old entry
+                            for (Int32 j = SearchBoxItems.Count - 1; j > i; j--)
+                            {
+                                itemBox = SearchBoxItems[j];
+
+                                if (itemBox.eType == result.eType && (itemBox.eType != Layer2VM.EItem.Product || itemBox.peProduct.Value == result.Product.Value))
+                                {
+                                    SearchBoxItems.RemoveAt(j);
+
+                                    iRemoved++;
+                                }
+                            }
                         }
                     }
                     // ---

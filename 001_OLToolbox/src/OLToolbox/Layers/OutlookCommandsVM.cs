@@ -485,6 +485,15 @@ namespace OLToolbox.Layers
               }
               SearchBoxItems.Insert(i, new SearchBoxItem(m_cmd2item[found.eCmd]));
               added++;
+              // the same command shown further down moves up here: drop its old entry
+              for (int j = SearchBoxItems.Count - 1; j > i; j--)
+              {
+                if (SearchBoxItems[j].eCmd == found.eCmd)
+                {
+                  SearchBoxItems.RemoveAt(j);
+                  removed++;
+                }
+              }
             }
           }
           Globals.Log.Assert(SearchBoxItems.Count == pickLen, MODULENAME + ".Search", "249");
