@@ -415,9 +415,9 @@ namespace JaldaRel
             sb.Length = 32;
             for (int i = 0; i < 16; i++)
             {
-                int key = aByte[i];
-                sb[2 * i] = sHexChars[key & 15];
-                sb[2 * i + 1] = sHexChars[(key >> 4) & 15];
+                int nByte = aByte[i];
+                sb[2 * i] = sHexChars[nByte & 15];
+                sb[2 * i + 1] = sHexChars[(nByte >> 4) & 15];
             }
             return sb.ToString();
         }

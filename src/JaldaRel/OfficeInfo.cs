@@ -397,8 +397,8 @@ namespace JaldaRel
                 }
 
                 // Next preference: entries with Outlook
-                bool bOfficeX = (x.HasOutlook == null) ? false : x.HasOutlook.Value, bOfficeY = (y.HasOutlook == null) ? false : y.HasOutlook.Value;
-                if (bOfficeX != bOfficeY) return (bOfficeX == false) ? 1 : -1;
+                bool bOutlookX = (x.HasOutlook == null) ? false : x.HasOutlook.Value, bOutlookY = (y.HasOutlook == null) ? false : y.HasOutlook.Value;
+                if (bOutlookX != bOutlookY) return (bOutlookX == false) ? 1 : -1;
 
                 // Get the status of ProductID
                 string sIDX = x.StandardOffice_ProductID ?? "", sIDY = y.StandardOffice_ProductID ?? "";
@@ -692,23 +692,23 @@ namespace JaldaRel
                             if (pbC2R == false)
                             {
                                 // We seek an argument after "/modify". On success it is accepted as ProductID
-                                int n = -1, n1 = -1;
+                                int nModifyArg = -1, nPIDArg = -1;
                                 for (int i = 0; i < nArgs; i++)
                                     if (String.Compare(arArgs[i], "/modify", true) == 0)
                                     {
-                                        n = i;
-                                        n1 = (i + 1 < nArgs) ? (i + 1) : -1;
+                                        nModifyArg = i;
+                                        nPIDArg = (i + 1 < nArgs) ? (i + 1) : -1;
                                         break;
                                     }
 
                                 // Found it?
-                                if ((n >= 0) && (n1 >= 0))
+                                if ((nModifyArg >= 0) && (nPIDArg >= 0))
                                 {
-                                    string sParams2 = string.Format("\"{0}\"", sAppPath);
+                                    string sCmdLine = string.Format("\"{0}\"", sAppPath);
                                     for (int i = 0; i < nArgs; i++)
-                                        sParams2 += " " + ((i == n) ? "/repair" : arArgs[i]);  // In standard Office, only "/modify" is replaced by "/repair"
-                                    sStdPID = arArgs[n1];
-                                    sStdRepairPath = sParams2;
+                                        sCmdLine += " " + ((i == nModifyArg) ? "/repair" : arArgs[i]);  // In standard Office, only "/modify" is replaced by "/repair"
+                                    sStdPID = arArgs[nPIDArg];
+                                    sStdRepairPath = sCmdLine;
                                 }
                             }
 
@@ -742,12 +742,12 @@ namespace JaldaRel
                                 }
                                 if ((nScenario >= 0) && String.Compare(scenario, "Repair", true) == 0)
                                 {
-                                    string sParams2 = string.Format("\"{0}\"", sAppPath);
+                                    string sCmdLine = string.Format("\"{0}\"", sAppPath);
                                     for (int i = 0; i < nArgs; i++)
                                         if (i != nRepairType)
-                                            sParams2 += " " + arArgs[i];    // In C2R Office, nothing is replaced; we just need to remove "RepairType=..."
-                                    sC2RQRepairPath = sParams2 + " RepairType=QuickRepair";
-                                    sC2RFRepairPath = sParams2 + " RepairType=FullRepair";
+                                            sCmdLine += " " + arArgs[i];    // In C2R Office, nothing is replaced; we just need to remove "RepairType=..."
+                                    sC2RQRepairPath = sCmdLine + " RepairType=QuickRepair";
+                                    sC2RFRepairPath = sCmdLine + " RepairType=FullRepair";
                                     sC2RCulture = culture;
                                 }
                             }
@@ -940,7 +940,7 @@ namespace JaldaRel
             {
                 RegistryKey RK = null, RK2 = null;
                 string sValue = null;
-                List<string> sRes = null;
+                List<string> arRes = null;
 
                 try
                 {
@@ -956,9 +956,9 @@ namespace JaldaRel
                             string[] arParts = sValue.Split(",;".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                             int n = (arParts == null) ? 0 : arParts.Length;
                             if (n > 0)
-                                sRes = new List<string>();
+                                arRes = new List<string>();
                             for (int i = 0; i < n; i++)
-                                sRes.Add(arParts[i]);
+                                arRes.Add(arParts[i]);
                         }
                     }
                 }
@@ -974,7 +974,7 @@ namespace JaldaRel
                         RK2.Close();
                 }
 
-                return sRes;
+                return arRes;
             }
         }
 

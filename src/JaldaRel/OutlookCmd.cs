@@ -29,7 +29,7 @@ namespace JaldaRel
 		}
 
 		public EOutlookCmdArg ArgType { get; private set; }
-		public Dictionary<EOutlookCmd, bool> IcompatibleCmds { get; private set; }
+		public Dictionary<EOutlookCmd, bool> IncompatibleCmds { get; private set; }
 
 		static Dictionary<EOutlookCmd, OutlookCmd> Map_get() {
 			if (g_map == null) {
@@ -297,8 +297,8 @@ namespace JaldaRel
 			this.ArgType    = eArg;
 			for (int i = 0, cnt = (arIncompatible?.Length).GetValueOrDefault(); i < cnt; i++)
 				if (id != arIncompatible[i]) {
-					if (this.IcompatibleCmds == null) this.IcompatibleCmds = new Dictionary<EOutlookCmd, bool>();
-					this.IcompatibleCmds[arIncompatible[i]] = true;
+					if (this.IncompatibleCmds == null) this.IncompatibleCmds = new Dictionary<EOutlookCmd, bool>();
+					this.IncompatibleCmds[arIncompatible[i]] = true;
 				}
 		}
 

@@ -42,9 +42,9 @@ namespace JaldaRel
             }
             finally
             {
-                foreach (var obj in new object[] { commandBars, explorer, app })
-                    if (obj != null && Marshal.IsComObject(obj))
-                        Marshal.ReleaseComObject(obj);
+                foreach (var o in new object[] { commandBars, explorer, app })
+                    if (o != null && Marshal.IsComObject(o))
+                        Marshal.ReleaseComObject(o);
             }
         }
     }

@@ -144,7 +144,7 @@ namespace JaldaRel
                 if (String.Compare(s, "x86", true) == 0) return 32;
 
                 // Outlook before 2010 is 32-bit only, and so is any Outlook on a 32-bit Windows
-                return ((nVersion < 14) || !Environment.Is64BitOperatingSystem) ? 32 : 0;
+                return ((nVersion < (int)EOutlookVersion.n2010) || !Environment.Is64BitOperatingSystem) ? 32 : 0;
             }
         }
 
@@ -213,7 +213,7 @@ namespace JaldaRel
             int nInstalled = Version;
             if (nVersion == 0)
                 nVersion = nInstalled;
-            if (nVersion < 15)
+            if (nVersion < (int)EOutlookVersion.n2013)
                 return false;
 
             string sKey = C2RConfigPath(nVersion);

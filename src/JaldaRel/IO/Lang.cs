@@ -346,7 +346,6 @@ namespace JaldaRel.IO
 
 		// Инициализация на основе параметров из Options
 		public Boolean InitEx( String sDir, String sMainSection, Options oOptions ) {
-			String sNameExt = null;
 			String sIgnoreNameExt = null; // исключить из загрузки, если файл не подошел
 			String sLangID = null;
 			String sLangFilename = null;
@@ -617,7 +616,7 @@ namespace JaldaRel.IO
 
                 DumpForm_WriteLines(swOut, lines);
             } catch(Exception e) {
-				Log.Error("Lang.PROCNAME", e);
+				Log.Error("Lang.DumpForm", e);
 			} finally {
 				if (swOut != null) {
 					swOut.Close();
@@ -731,8 +730,8 @@ namespace JaldaRel.IO
 			var sKey = "";
 
 			// Вдруг файл lng подменили, пока работало приложение
-            DateTime sNewLMT = GetLMT(m_filename);
-            if (sNewLMT != m_dtLMT && sNewLMT != DateTime.MinValue) {
+            DateTime dtNewLMT = GetLMT(m_filename);
+            if (dtNewLMT != m_dtLMT && dtNewLMT != DateTime.MinValue) {
                 Log.Warning("Lang.LocalizeForm", sprintf1("last modification time of file '%s' was changed, reloading file...", m_filename));
                 Init(m_filename, m_MainSection);
             }

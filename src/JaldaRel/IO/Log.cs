@@ -75,7 +75,7 @@ namespace JaldaRel.IO
 		protected string m_sDir;
 
 		protected StreamWriter m_fLog = null;
-        private bool m_bLogHeaderWriten = false;
+        private bool m_bLogHeaderWritten = false;
 		protected StreamWriter m_fErr = null;
 
         ELevel m_nLevel = (ELevel)(-1);
@@ -474,7 +474,7 @@ namespace JaldaRel.IO
                             m_fLog = OpenOrCreateLog(FilenameLog);	// open
                         if (m_fLog != null)
                         {
-                            if (!m_bLogHeaderWriten)
+                            if (!m_bLogHeaderWritten)
                                 LogHeader(false);
                             m_fLog.Write(sLog + "\r\n");
                             m_fLog.Flush();
@@ -504,14 +504,14 @@ namespace JaldaRel.IO
 		protected virtual void LogHeader(bool bCloseFilesTemporary = true)
 		{
 			if (		log2Log()
-                    &&  !m_bLogHeaderWriten
+                    &&  !m_bLogHeaderWritten
 					&&	m_eLogHeader != ELogHeader.None ) 
 			{
 				if (m_fLog == null)
 					m_fLog = OpenOrCreateLog(FilenameLog);	// open
 				if (m_fLog != null)
 				{
-					m_bLogHeaderWriten = true;
+					m_bLogHeaderWritten = true;
 					m_fLog.Write(String.Format("{0}-----------------------------------------------\r\nstart log: {1} {2}\r\n-----------------------------------------------\r\n", (m_fLog.BaseStream.Position > 0) ? "\r\n" : "", m_sModuleName, m_sVersion));
 					m_fLog.Flush();
                     if (bCloseFilesTemporary)

@@ -25,7 +25,7 @@ namespace JaldaRel.IO
         private Icon m_icoMain;
 
         private bool? m_pbDebug = null;
-        static bool? m_pbRuningAsAdmin = null;
+        static bool? m_pbRunningAsAdmin = null;
 
         public Options(
               string sAssemblyLocation
@@ -63,7 +63,7 @@ namespace JaldaRel.IO
             }
         }
 
-        public FileVersionInfo VesionInfo
+        public FileVersionInfo VersionInfo
         {
             get
             {
@@ -77,9 +77,9 @@ namespace JaldaRel.IO
         {
             get
             {
-                if (VesionInfo == null)
+                if (VersionInfo == null)
                     return "1.0";
-                return string.Format("{0}.{1}", VesionInfo.ProductMajorPart, VesionInfo.ProductMinorPart.ToString("D2"));
+                return string.Format("{0}.{1}", VersionInfo.ProductMajorPart, VersionInfo.ProductMinorPart.ToString("D2"));
             }
         }
 
@@ -87,9 +87,9 @@ namespace JaldaRel.IO
         {
             get
             {
-                if (VesionInfo == null)
+                if (VersionInfo == null)
                     return 100;
-                return VesionInfo.ProductMajorPart * 100 + VesionInfo.ProductMinorPart;
+                return VersionInfo.ProductMajorPart * 100 + VersionInfo.ProductMinorPart;
             }
         }
 
@@ -124,7 +124,7 @@ namespace JaldaRel.IO
         {
             get
             {
-                if (m_pbRuningAsAdmin == null)
+                if (m_pbRunningAsAdmin == null)
                 {
                     bool bIsAdmin = false;
                     try
@@ -137,9 +137,9 @@ namespace JaldaRel.IO
                     {
                         Log.Error("Options.IsRunningAsAdmin.get", exc);
                     }
-                    m_pbRuningAsAdmin = bIsAdmin;
+                    m_pbRunningAsAdmin = bIsAdmin;
                 }
-                return m_pbRuningAsAdmin.Value;
+                return m_pbRunningAsAdmin.Value;
             }
         }
 
@@ -165,10 +165,10 @@ namespace JaldaRel.IO
             {
                 if (m_sProductLongName == null)
                 {
-                    if (VesionInfo == null)
+                    if (VersionInfo == null)
                         m_sProductLongName = ProductShortName;
                     else
-                        m_sProductLongName = VesionInfo.ProductName;
+                        m_sProductLongName = VersionInfo.ProductName;
                 }
                 return m_sProductLongName;
             }
@@ -188,10 +188,10 @@ namespace JaldaRel.IO
             {
                 if (m_sCompanyLongName == null)
                 {
-                    if (VesionInfo == null)
+                    if (VersionInfo == null)
                         m_sCompanyLongName = CompanyShortName;
                     else
-                        m_sCompanyLongName = VesionInfo.CompanyName;
+                        m_sCompanyLongName = VersionInfo.CompanyName;
                 }
                 return m_sCompanyLongName;
             }

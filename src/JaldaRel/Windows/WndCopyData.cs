@@ -47,8 +47,7 @@ namespace JaldaRel.Windows
                 CopyDataEventArgs e = CopyDataHelper.OnCopyData(wParam, lParam, ref bHandled);
                 if (e != null)
                 {
-                    IntPtr result = OnCopyDataEvent(e);
-                    return result;
+                    return OnCopyDataEvent(e);
                 }
             }
 

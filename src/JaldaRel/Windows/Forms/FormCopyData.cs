@@ -4,10 +4,6 @@ using System.Windows.Forms;
 using JaldaRel.Windows;
 
 namespace JaldaRel.Windows.Forms {
-    #region Delegates
-    internal delegate void OnCopyDataEventHandler(object sender, CopyDataEventArgs ea);
-    #endregion
-
     /// <summary>
     /// WinForms twin of WndCopyData: a hidden window with a title that receives WM_COPYDATA.
     /// </summary>
