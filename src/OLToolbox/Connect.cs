@@ -284,7 +284,7 @@ namespace OLToolbox
 		private string Explorer_GetCustomUI()
 		{
 			string xml = string.Format("<customUI xmlns=\"{0}\" onLoad=\"Ribbon_OnLoad\">\n",
-				Globals.OutlookVersion>=14 ? "http://schemas.microsoft.com/office/2009/07/customui" : "http://schemas.microsoft.com/office/2006/01/customui");
+				Globals.OutlookVersion>=(int)JaldaRel.EOutlookVersion.n2010 ? "http://schemas.microsoft.com/office/2009/07/customui" : "http://schemas.microsoft.com/office/2006/01/customui");
 			xml += "<ribbon>\n";
 
 			xml += "<tabs>\n";
@@ -352,7 +352,7 @@ namespace OLToolbox
 			xml += "</tabs>\n";
 
 			xml += "<contextualTabs>\n<tabSet idMso=\"TabSetSearch\">\n"
-				+ string.Format("<tab idMso=\"{0}\">\n", Globals.OutlookVersion < 16 ? "TabSearchQuery" : "TabSearchQueryRefineSearchFirst");
+				+ string.Format("<tab idMso=\"{0}\">\n", Globals.OutlookVersion < (int)JaldaRel.EOutlookVersion.n2016 ? "TabSearchQuery" : "TabSearchQueryRefineSearchFirst");
 			xml += string.Format("<group id        =\"{0}\"\n   getLabel      =\"Control_GetLabel\"\n   insertAfterMso=\"{1}\">\n",
 				RID_E_GRP_ + RIBBON_POSTFIX_SEARCH_, "GroupSearchScope")
 				+ string.Format("<button id       =\"{0}\"\n   onAction      =\"Button_Action\"\n   getScreentip  =\"Button_GetScreentip\"\n   getLabel      =\"Control_GetLabel\"\n   getVisible    =\"Control_GetVisible\"\n   getEnabled    =\"Control_GetEnabled\"\n   getImage      = \"Button_GetImage\"\n   size          = \"large\"/>\n",

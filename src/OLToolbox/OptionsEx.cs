@@ -164,8 +164,8 @@ namespace OLToolbox
                 }
                 set {
                     int nIsReadStatus
-                        = (value == null) ? (int)(-1)
-                                          : (int)((value == true) ? 1 : 0);
+                        = (value == null) ? -1
+                                          : ((value == true) ? 1 : 0);
                     m_parent.WriteDWORDOptionCU(REG_UNIFIED_INBOX_ISREAD, nIsReadStatus, m_regPath);
                 }
             }
@@ -220,7 +220,7 @@ namespace OLToolbox
                 {
                     string nm = srcNames[i];
                     string acceptedName = (nm == null) ? string.Empty : nm.Replace("\"", "");
-                    bool   blNameOK = false;
+                    bool   blDuplicate = false;
 
                     if (acceptedName.Length == 0)
                         continue;
@@ -228,22 +228,22 @@ namespace OLToolbox
                     // check presence of the folder in inbox names
                     if (names != null)
                     {
-                        for (int j = 0; j < names.Count && !blNameOK; j++)
+                        for (int j = 0; j < names.Count && !blDuplicate; j++)
                         {
-                            blNameOK = (string.Compare(acceptedName, names[j], true) == 0);
+                            blDuplicate = (string.Compare(acceptedName, names[j], true) == 0);
                         }
-                        if (blNameOK)
+                        if (blDuplicate)
                             continue; // don't add this folder - it exists already in the list
                     }
 
                     // check presence of the folder in base names
                     if (baseNames != null)
                     {
-                        for (int j = 0; j <= baseNames.GetUpperBound(0) && !blNameOK; j++)
+                        for (int j = 0; j <= baseNames.GetUpperBound(0) && !blDuplicate; j++)
                         {
-                            blNameOK = (string.Compare(acceptedName, baseNames[j], true) == 0);
+                            blDuplicate = (string.Compare(acceptedName, baseNames[j], true) == 0);
                         }
-                        if (blNameOK)
+                        if (blDuplicate)
                             continue; // don't add this folder - it exists already in the list
                     }
 
