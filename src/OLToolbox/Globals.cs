@@ -270,16 +270,16 @@ namespace OLToolbox {
             IntPtr hWnd = IntPtr.Zero;
             DateTime dtNow = DateTime.Now;
             DateTime dtEnd = timeout < 0 ? dtNow : dtNow + new TimeSpan(0, 0, 0, 0, timeout);
-            bool b0 = IsAppRunning;
+            bool bRunning = IsAppRunning;
             while( true) {
-                bool b = b0;
-                b0 = IsAppRunning;
-                if( b0) {
+                bool bWasRunning = bRunning;
+                bRunning = IsAppRunning;
+                if( bRunning) {
                     hWnd = FindAppWnd();
                     if( hWnd != IntPtr.Zero)
                         return hWnd;
                 }
-                if( b  &&  !b0)     // App added mutex and ended without window
+                if( bWasRunning  &&  !bRunning)     // App added mutex and ended without window
                     return IntPtr.Zero;
                 if( timeout >= 0) {
                     if( timeout == 0)
@@ -333,7 +333,7 @@ namespace OLToolbox {
 
         /// <summary>The add-in's Explorer ribbon, and so the Unified Inbox, needs Outlook 2010 or later.</summary>
         public static bool UnifiedInbox_IsAvailable {
-            get { return JaldaRel.OutlookInfo.IsInstalled && JaldaRel.OutlookInfo.Version >= 14; }
+            get { return JaldaRel.OutlookInfo.IsInstalled && JaldaRel.OutlookInfo.Version >= (int)JaldaRel.EOutlookVersion.n2010; }
         }
 
         /// <summary>Outlook's default folder of the user's .pst files, null where there is none.</summary>
@@ -342,7 +342,7 @@ namespace OLToolbox {
         }
 
         /// <summary>Outlook's default folder of the user's .ost files (and of .pst files before Outlook 2010), null where there is none.</summary>
-        public static string GetDefaultPstPath2() {
+        public static string GetDefaultOstPath() {
             return ExistingFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Microsoft\Outlook"));
         }
 

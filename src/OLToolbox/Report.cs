@@ -579,12 +579,12 @@ namespace OLToolbox
 
                     ZipArchiveEntry zipEntry = ZipArchive_AddFile(zipArchive, sPathDisk, sPathZip);
 
-                    Globals.Log.InfoFormat1("Report.ZipArchive_AddAppdataFiless", "Zipping \"{0}\" - {1}", sPathZip, zipEntry == null ? "ERROR" : "OK");
+                    Globals.Log.InfoFormat1("Report.ZipArchive_AddAppdataFiles", "Zipping \"{0}\" - {1}", sPathZip, zipEntry == null ? "ERROR" : "OK");
                 }
             }
             catch (Exception ex)
             {
-                Globals.Log.Error("Report.ZipArchive_AddAppdataFiless", ex);
+                Globals.Log.Error("Report.ZipArchive_AddAppdataFiles", ex);
             }
         }
 
@@ -683,7 +683,7 @@ namespace OLToolbox
             }
             catch (IOException fex)
             {
-                if (unchecked(fex.HResult) == unchecked((int)0x80070020))
+                if (fex.HResult == unchecked((int)0x80070020))
                 {
                     bLockedError = true;
                 }

@@ -65,7 +65,7 @@ namespace OLToolbox.Layers
         public String OutlookFileLocationLink { get { return Globals.Lang.Layer1.OUTLOOK_FILE_LOCATION_LINK; } }
         public RelayCommand OutlookFileLocationCommand { get; private set; }
 
-        public Visibility OutlookFileLocation2Visibility { get { return OutlookInfo.IsInstalled && !String.IsNullOrEmpty(Globals.GetDefaultPstPath2()) ? Visibility.Visible : Visibility.Collapsed; } }
+        public Visibility OutlookFileLocation2Visibility { get { return OutlookInfo.IsInstalled && !String.IsNullOrEmpty(Globals.GetDefaultOstPath()) ? Visibility.Visible : Visibility.Collapsed; } }
         public String OutlookFileLocation2Label { get { return Globals.Lang.Layer1.OUTLOOK_FILE_LOCATION_LABEL2; } }
         public String OutlookFileLocation2Link { get { return Globals.Lang.Layer1.OUTLOOK_FILE_LOCATION2_LINK; } }
         public RelayCommand OutlookFileLocation2Command { get; private set; }
@@ -413,7 +413,7 @@ namespace OLToolbox.Layers
 
         private void OutlookFileLocation2(Object o)
         {
-            String sPath = Globals.GetDefaultPstPath2();
+            String sPath = Globals.GetDefaultOstPath();
 
             if (!String.IsNullOrEmpty(sPath))
             {
@@ -653,7 +653,7 @@ namespace OLToolbox.Layers
                     case EItem.OutlookFiles:
                         Header = Globals.Lang.Layer1.OUTLOOK_FILES_HEADER;
                         Desc = Globals.Lang.Layer1.OUTLOOK_FILES_DESC;
-                        GeometryData = Application.Current.TryFindResource("ProducTInstallerIcon") as Geometry;
+                        GeometryData = Application.Current.TryFindResource("ProductInstallerIcon") as Geometry;
                         break;
 
                     case EItem.OfficeOutlook:
@@ -689,7 +689,7 @@ namespace OLToolbox.Layers
                     case EItem.ManageFiles:
                         Header = Globals.Lang.Layer1.MANAGE_FILES_HEADER;
                         Desc = Globals.Lang.Layer1.MANAGE_FILES_DESC;
-                        GeometryData = Application.Current.TryFindResource("PSTPlitterIcon") as Geometry;
+                        GeometryData = Application.Current.TryFindResource("PSTSplitterIcon") as Geometry;
                         break;
 
                     case EItem.RemoveDuplicates:

@@ -77,7 +77,7 @@ namespace OLToolbox.Layers
 
             var dlg = new OpenFileDialog();
             dlg.Filter = "Outlook data files (*.pst;*.ost)|*.pst;*.ost";
-            dlg.InitialDirectory = Globals.GetDefaultPstPath() ?? Globals.GetDefaultPstPath2();
+            dlg.InitialDirectory = Globals.GetDefaultPstPath() ?? Globals.GetDefaultOstPath();
             if (dlg.ShowDialog(owner) == true)
                 StartScanPst(dlg.FileName);
         }

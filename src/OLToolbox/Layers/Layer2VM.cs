@@ -185,16 +185,16 @@ namespace OLToolbox.Layers
                     case EItem.RepairOffice: SetTexts(lang.REPAIR_OFFICE_HEADER, lang.REPAIR_OFFICE_DESC, "InstallationFixIcon"); break;
                     case EItem.RebuildIndex: SetTexts(lang.REBUILD_INDEX_HEADER, lang.REBUILD_INDEX_DESC, "OutlookRepairIcon"); break;
                     case EItem.UnifiedInbox: SetTexts(lang.UNIFIED_INBOX_HEADER, lang.UNIFIED_INBOX_DESC, "UnifiedInboxIcon"); break;
-                    case EItem.UpdateOffice: SetTexts(lang.UPDATE_OFFICE_HEADER, lang.UPDATE_OFFICE_DESC, "ProducTInstallerIcon"); break;
+                    case EItem.UpdateOffice: SetTexts(lang.UPDATE_OFFICE_HEADER, lang.UPDATE_OFFICE_DESC, "ProductInstallerIcon"); break;
                     case EItem.OutlookVisualStyle: SetTexts(lang.OUTLOOK_VISUAL_STYLE_HEADER, VisualStyleDesc, "OutlookIconPlusIcon"); break;
                     case EItem.RunOutlook: SetTexts(lang.RUN_OUTLOOK_HEADER, lang.RUN_OUTLOOK_DESC, "OutlookIconPlusIcon"); break;
                     case EItem.AddinLoadBehavior: SetTexts(lang.ADDIN_LOAD_BEHAVIOR_HEADER, lang.ADDIN_LOAD_BEHAVIOR_DESC, "InstallationFixIcon"); break;
                     case EItem.OutlookMailCpl: SetTexts(lang.OUTLOOK_MAIL_CPL_HEADER, lang.OUTLOOK_MAIL_CPL_DESC, "OutlookIconPlusIcon"); break;
                     case EItem.ComAddins: SetTexts(lang.COM_ADDINS_HEADER, lang.COM_ADDINS_DESC, "OutlookIconPlusIcon"); break;
-                    case EItem.DataFileManager: SetTexts(lang.DATA_FILE_MANAGER_HEADER, lang.DATA_FILE_MANAGER_DESC, "ProducTInstallerIcon"); break;
-                    case EItem.OutlookFileLocation: SetTexts(lang.OUTLOOK_FILE_LOCATION_HEADER, lang.OUTLOOK_FILE_LOCATION_DESC, "ProducTInstallerIcon"); break;
-                    case EItem.OutlookFileLocationPst: SetTexts(lang.OUTLOOK_FILE_LOCATION_PST_HEADER, lang.OUTLOOK_FILE_LOCATION_PST_DESC, "ProducTInstallerIcon"); break;
-                    case EItem.OutlookFileLocationOst: SetTexts(lang.OUTLOOK_FILE_LOCATION_OST_HEADER, lang.OUTLOOK_FILE_LOCATION_OST_DESC, "ProducTInstallerIcon"); break;
+                    case EItem.DataFileManager: SetTexts(lang.DATA_FILE_MANAGER_HEADER, lang.DATA_FILE_MANAGER_DESC, "ProductInstallerIcon"); break;
+                    case EItem.OutlookFileLocation: SetTexts(lang.OUTLOOK_FILE_LOCATION_HEADER, lang.OUTLOOK_FILE_LOCATION_DESC, "ProductInstallerIcon"); break;
+                    case EItem.OutlookFileLocationPst: SetTexts(lang.OUTLOOK_FILE_LOCATION_PST_HEADER, lang.OUTLOOK_FILE_LOCATION_PST_DESC, "ProductInstallerIcon"); break;
+                    case EItem.OutlookFileLocationOst: SetTexts(lang.OUTLOOK_FILE_LOCATION_OST_HEADER, lang.OUTLOOK_FILE_LOCATION_OST_DESC, "ProductInstallerIcon"); break;
 
                     case EItem.Product:
                         if (peProduct == null)
@@ -212,7 +212,7 @@ namespace OLToolbox.Layers
                             case EProduct.SafePSTBackup: SetTexts(langP.SAFEPSTBACKUP, langP.SAFEPSTBACKUP_DESC, "SPBIcon"); break;
                             case EProduct.OstPstViewer: SetTexts(langP.OSTPSTVIEWER, langP.OSTPSTVIEWER_DESC, "OPVIcon"); break;
                             case EProduct.OST2: SetTexts(langP.OST2, langP.OST2_DESC, "OST2Icon"); break;
-                            case EProduct.PSTSplitter: SetTexts(langP.PSTSPLITTER, langP.PSTSPLITTER_DESC, "PSTPlitterIcon"); break;
+                            case EProduct.PSTSplitter: SetTexts(langP.PSTSPLITTER, langP.PSTSPLITTER_DESC, "PSTSplitterIcon"); break;
                             case EProduct.PSTMerger: SetTexts(langP.PSTMERGER, langP.PSTMERGER_DESC, "PSTMergerIcon"); break;
                             case EProduct.PSTMover: SetTexts(langP.PSTMOVER, langP.PSTMOVER_DESC, "PSTMoverIcon"); break;
                             case EProduct.vCardWizard: SetTexts(langP.VCARDWIZARD, langP.VCARDWIZARD_DESC, "VWIcon"); break;
@@ -267,7 +267,7 @@ namespace OLToolbox.Layers
                             return !String.IsNullOrEmpty(Globals.GetDefaultPstPath());
 
                         case EItem.OutlookFileLocationOst:
-                            return !String.IsNullOrEmpty(Globals.GetDefaultPstPath2());
+                            return !String.IsNullOrEmpty(Globals.GetDefaultOstPath());
 
                         case EItem.OutlookMailCpl:
                             return !String.IsNullOrEmpty(OutlookInfo.MailCplPath);

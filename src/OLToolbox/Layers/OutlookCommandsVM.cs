@@ -397,47 +397,47 @@ namespace OLToolbox.Layers
     {
       try
       {
-        List<SearchResult> found4 = null;
+        List<SearchResult> results = null;
         int added = 0;
         int removed = 0;
         int replaced = 0;
         if (String.IsNullOrEmpty(m_sSearchText) == false)
         {
-          found4 = m_SearchAliases.Search(m_sSearchText);
+          results = m_SearchAliases.Search(m_sSearchText);
         }
         // Filter out non-supporting
-        if (found4 != null && found4.Count > 0)
+        if (results != null && results.Count > 0)
         {
-          for (int i = found4.Count - 1; i >= 0; i--)
+          for (int i = results.Count - 1; i >= 0; i--)
           {
-            SearchResult searchResult = found4[i];
+            SearchResult searchResult = results[i];
             if (searchResult.IsSupported(OutlookVersion) == false)
             {
-              found4.RemoveAt(i);
+              results.RemoveAt(i);
             }
           }
         }
         // Filter containers
-        for (int i = 0, c = found4 == null ? 0 : found4.Count; i < c; i++)
+        for (int i = 0, c = results == null ? 0 : results.Count; i < c; i++)
         {
-          if(found4[i].eCmdChild != EOutlookCmd._null_)
+          if(results[i].eCmdChild != EOutlookCmd._null_)
           {
-            EOutlookCmd eCmd = found4[i].eCmd;
-            found4.RemoveAt(i);
-            found4.Insert(i, new SearchResult(eCmd));
-            for(int j = found4.Count - 1; j > i; j--)
+            EOutlookCmd eCmd = results[i].eCmd;
+            results.RemoveAt(i);
+            results.Insert(i, new SearchResult(eCmd));
+            for(int j = results.Count - 1; j > i; j--)
             {
-              if(found4[j].eCmd == eCmd)
+              if(results[j].eCmd == eCmd)
               {
-                found4.RemoveAt(j);
+                results.RemoveAt(j);
               }
             }
-            c = found4.Count;
+            c = results.Count;
           }
         }
 
         // Update List
-        if (found4 == null || found4.Count == 0)
+        if (results == null || results.Count == 0)
         {
           if (SearchBoxItems.Count > 0)
           {
@@ -447,7 +447,7 @@ namespace OLToolbox.Layers
         }
         else
         {
-          int pickLen = found4.Count < 5 ? found4.Count : 5;
+          int pickLen = results.Count < 5 ? results.Count : 5;
           // Remove extras
           for (int i = SearchBoxItems.Count - 1; i >= 0; i--)
           {
@@ -455,7 +455,7 @@ namespace OLToolbox.Layers
             bool bRemove = true;
             for (int j = 0; j < pickLen && bRemove != false; j++)
             {
-              SearchResult found = found4[j];
+              SearchResult found = results[j];
               bRemove = item.eCmd != found.eCmd;
             }
             if (bRemove)
@@ -467,9 +467,9 @@ namespace OLToolbox.Layers
           // Insert new/changed items
           for (int i = 0; i < pickLen; i++)
           {
-            SearchResult found = found4[i];
+            SearchResult found = results[i];
 
-            SearchBoxItem m = null;
+            SearchBoxItem item = null;
             if (i >= SearchBoxItems.Count)
             {
               SearchBoxItems.Add(new SearchBoxItem(m_cmd2item[found.eCmd]));
@@ -477,8 +477,8 @@ namespace OLToolbox.Layers
             }
             else
             {
-              m = SearchBoxItems[i];
-              if (m.eCmd == found.eCmd)
+              item = SearchBoxItems[i];
+              if (item.eCmd == found.eCmd)
               {
                 replaced++;
                 continue;
@@ -499,7 +499,7 @@ namespace OLToolbox.Layers
           Globals.Log.Assert(SearchBoxItems.Count == pickLen, MODULENAME + ".Search", "249");
         }
         SearchBoxIsAnyFound = SearchBoxItems.Count > 0;
-        SearchBoxIsMoreFound = SearchBoxIsAnyFound ? found4.Count > 5 : false;
+        SearchBoxIsMoreFound = SearchBoxIsAnyFound ? results.Count > 5 : false;
       }
       catch (Exception ex)
       {

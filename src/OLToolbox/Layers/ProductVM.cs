@@ -219,7 +219,7 @@ namespace OLToolbox.Layers
                     Features = Globals.Lang.Globals.PSTSPLITTER_FEATURES;
                     OSRequirements = Globals.Lang.Globals.PSTSPLITTER_OS_REQUIR;
                     OLRequirements = Globals.Lang.Globals.PSTSPLITTER_OL_REQUIR;
-                    GeometryData = Application.Current.TryFindResource("PSTPlitterIcon") as Geometry;
+                    GeometryData = Application.Current.TryFindResource("PSTSplitterIcon") as Geometry;
                     break;
                 case EProduct.SafePSTBackup:
                     ProductName = Globals.Lang.Globals.SAFEPSTBACKUP;

@@ -33,8 +33,7 @@ namespace OLToolbox.Layers
 
             public static int Cmp(CPair x, CPair y)
             {
-                int n = string.Compare(x.Key, y.Key, true);
-                return n;
+                return string.Compare(x.Key, y.Key, true);
             }
         }
 
@@ -240,8 +239,7 @@ namespace OLToolbox.Layers
             iValueCount = oValues.Count;
             if (iValueCount > 1)
             {
-                Comparison<CValue> cmpSort = CValue.CmpByOrder;
-                oValues.Sort(cmpSort);
+                oValues.Sort(CValue.CmpByOrder);
 
                 for (int i = iValueCount - 2; i >= 0; i--)
                 {
@@ -292,12 +290,12 @@ namespace OLToolbox.Layers
                 //Ensure: indexLo <= indexMe <= indexHi;
 
                 indexMe = indexLo + ((indexHi - indexLo) >> 1);
-                string y = m_pairs[indexMe].Key;
+                string sKey = m_pairs[indexMe].Key;
                 if (!bSearch4Last)
                     cmp = string.Compare(value, m_pairs[indexMe].Key, true);
                 else
                 {
-                    if (y.StartsWith(value, StringComparison.OrdinalIgnoreCase))
+                    if (sKey.StartsWith(value, StringComparison.OrdinalIgnoreCase))
                         cmp = 1;
                     else
                         cmp = string.Compare(value, m_pairs[indexMe].Key, true);
@@ -383,11 +381,11 @@ namespace OLToolbox.Layers
                     words = item.Split(seperatorWords, StringSplitOptions.RemoveEmptyEntries);
                     int iWordCount = words == null ? 0 : words.Length;
                     string s4find = string.Empty;
-                    int x = resultList.Count;
+                    int iInsertAt = resultList.Count;
                     for (int iWord = iWordCount - 1; iWord >= 1; iWord--)
                     {
                         s4find = words[iWord] + (s4find.Length == 0 ? string.Empty : " " + s4find);
-                        resultList.Insert(x, s4find);
+                        resultList.Insert(iInsertAt, s4find);
                     }
                 }
             }
@@ -395,12 +393,12 @@ namespace OLToolbox.Layers
             if (resultList.Count > 1)
                 resultList.Sort(); //ensure that there are not 2 elements with the same primary key.
 
-            int iIndex, iRemoveCount;
+            int iIndex, iStep;
             iIndex = 0;
-            iRemoveCount = 1;
+            iStep = 1;
             while (iIndex < resultList.Count - 1)
             {
-                iRemoveCount = 1;
+                iStep = 1;
                 string e1, e2;
                 e1 = resultList[iIndex];
                 e2 = resultList[iIndex + 1];
@@ -411,7 +409,7 @@ namespace OLToolbox.Layers
                     if (string.Compare(e1, e2, true) == 0)
                     {
                         resultList.RemoveAt(iIndex);
-                        iRemoveCount = 0;
+                        iStep = 0;
                     }
                 }
                 else if (e1.Length < e2.Length)
@@ -419,7 +417,7 @@ namespace OLToolbox.Layers
                     if (e2.StartsWith(e1, StringComparison.OrdinalIgnoreCase) && e2[e1.Length] == ' ')
                     {
                         resultList.RemoveAt(iIndex);
-                        iRemoveCount = 0;
+                        iStep = 0;
                     }
                 }
                 else
@@ -427,7 +425,7 @@ namespace OLToolbox.Layers
                     Log.Assert(!e1.StartsWith(e2, StringComparison.OrdinalIgnoreCase), MODULENAME + ".BuildList", "ValidSort");
                 }
 
-                iIndex += iRemoveCount;
+                iIndex += iStep;
             }
 
             return resultList.Count == 0 ? null : resultList;
