@@ -150,9 +150,9 @@ namespace OLToolbox {
         }
 
 
-        public static stdole.IPictureDisp ImageToPictureDisp( System.Drawing.Image image) { return AxHost2.ImageToPictureDisp( image);}
-        public static stdole.IPictureDisp IconToPictureDisp( System.Drawing.Icon icon) { return AxHost2.IconToPictureDisp( icon);}
-        public static System.Drawing.Image PictureDispToImage( stdole.IPictureDisp picture) { return AxHost2.PictureDispToImage( picture);}
+        public static stdole.IPictureDisp ImageToPictureDisp( System.Drawing.Image image) { return AxPictureConverter.ImageToPictureDisp( image);}
+        public static stdole.IPictureDisp IconToPictureDisp( System.Drawing.Icon icon) { return AxPictureConverter.IconToPictureDisp( icon);}
+        public static System.Drawing.Image PictureDispToImage( stdole.IPictureDisp picture) { return AxPictureConverter.PictureDispToImage( picture);}
 
         /// <summary>
         /// Executes a file or app using ShellExecute(), without waiting for the exe to end.
@@ -401,9 +401,9 @@ namespace OLToolbox {
 
         public Globals() { }
 
-        class AxHost2 : AxHost
+        class AxPictureConverter : AxHost
         {
-            private AxHost2() : base( String.Empty) { }
+            private AxPictureConverter() : base( String.Empty) { }
                 
             public static stdole.IPictureDisp ImageToPictureDisp( System.Drawing.Image image) {
                 return (stdole.IPictureDisp) AxHost.GetIPictureDispFromPicture( image);
