@@ -839,7 +839,7 @@ namespace JaldaRel.IO
 			//
 			// Устанавливаем свойства
 			//
-			Int32 n2;
+			Int32 nParsed;
 			// проверяем строку текста формы
 			sKey = sKeyPref;
 			if( map.TryGetValue( sKey, out s ) ) {
@@ -858,69 +858,69 @@ namespace JaldaRel.IO
 			// проверяем контрольные точки формы
 			sKey = sKeyPref + ".left";
 			if( map.TryGetValue(sKey, out s)) {
-				if( !Int32.TryParse(s, out n2) ) {
+				if( !Int32.TryParse(s, out nParsed) ) {
 					Log.Error("Lang.LocalizeFormControl", "Invalid value in [" + sSectionName + "] -> " + sKey);
                 } else {
-					ctl.Left = n2;
+					ctl.Left = nParsed;
 				}
 			}
 			sKey = sKeyPref + ".dleft";
 			if( map.TryGetValue(sKey, out s ) ) {
-				if( !Int32.TryParse(s, out n2) ) {
+				if( !Int32.TryParse(s, out nParsed) ) {
 					Log.Error("Lang.LocalizeFormControl", "Invalid value in [" + sSectionName + "] -> " + sKey);
                 } else {
-					ctl.Left += n2;
+					ctl.Left += nParsed;
 				}
 			}
 
 			sKey = sKeyPref + ".top";
 			if( map.TryGetValue(sKey, out s ) ) {
-				if( !Int32.TryParse(s, out n2) ) {
+				if( !Int32.TryParse(s, out nParsed) ) {
 					Log.Error("Lang.LocalizeFormControl", "Invalid value in [" + sSectionName + "] -> " + sKey);
                 } else {
-					ctl.Top = n2;
+					ctl.Top = nParsed;
 				}
 			}
 			sKey = sKeyPref + ".dtop";
 			if( map.TryGetValue(sKey, out s ) ) {
-				if( !Int32.TryParse(s, out n2) ) {
+				if( !Int32.TryParse(s, out nParsed) ) {
 					Log.Error("Lang.LocalizeFormControl", "Invalid value in [" + sSectionName + "] -> " + sKey);
                 } else {
-					ctl.Top += n2;
+					ctl.Top += nParsed;
 				}
 			}
 
 			sKey = sKeyPref + ".width";
 			if( map.TryGetValue(sKey, out s ) ) {
-				if( !Int32.TryParse(s, out n2) ) {
+				if( !Int32.TryParse(s, out nParsed) ) {
 					Log.Error("Lang.LocalizeFormControl", "Invalid value in [" + sSectionName + "] -> " + sKey);
                 } else {
-					ctl.Width = n2;
+					ctl.Width = nParsed;
 				}
 			}
 			sKey = sKeyPref + ".dwidth";
 			if( map.TryGetValue(sKey, out s ) ) {
-				if( !Int32.TryParse(s, out n2) ) {
+				if( !Int32.TryParse(s, out nParsed) ) {
 					Log.Error("Lang.LocalizeFormControl", "Invalid value in [" + sSectionName + "] -> " + sKey);
                 } else {
-					ctl.Width += n2;
+					ctl.Width += nParsed;
 				}
 			}
 
 			sKey = sKeyPref + ".height";
 			if( map.TryGetValue(sKey, out s ) ) {
-				if( !Int32.TryParse(s, out n2) ) {
+				if( !Int32.TryParse(s, out nParsed) ) {
 					Log.Error("Lang.LocalizeFormControl", "Invalid value in [" + sSectionName + "] -> " + sKey);
                 } else {
-					ctl.Height = n2;
+					ctl.Height = nParsed;
 				}
 			}
 			sKey = sKeyPref + ".dheight";
 			if( map.TryGetValue(sKey, out s ) ) {
-				if( !Int32.TryParse(s, out n2) ) {
+				if( !Int32.TryParse(s, out nParsed) ) {
 					Log.Error("Lang.LocalizeFormControl", "Invalid value in [" + sSectionName + "] -> " + sKey);
                 } else {
-					ctl.Height += n2;
+					ctl.Height += nParsed;
 				}
 			}
 
@@ -980,10 +980,10 @@ namespace JaldaRel.IO
 
 			sKey = sKeyPref + ".autosize";
 			if( map.TryGetValue(sKey, out s ) ) {
-				if( !Int32.TryParse(s, out n2) ) {
+				if( !Int32.TryParse(s, out nParsed) ) {
 					Log.Error("Lang.LocalizeFormControl", "Invalid value in [" + sSectionName + "] -> " + sKey);
                 } else {
-					ctl.AutoSize = (n2 != 0);
+					ctl.AutoSize = (nParsed != 0);
 				}
 			}
 
